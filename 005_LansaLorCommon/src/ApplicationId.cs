@@ -1,0 +1,7 @@
+namespace LansaLor.Common
+{
+    public static class ApplicationId
+    {
+        public const int SMSManager = 6;
+    }
+}
