@@ -40,10 +40,10 @@ namespace LansaLor.SMSManager.Business
                     return context.Messages.Where(m => !m.IsSent && m.Date.HasValue && m.Date.Value <= dueDate);
 
                 case DisplayMode.Next:
-                    // Compares against midnight plus one hour, so only messages dated tomorrow or
-                    // later qualify; today's later ones fall in neither Due nor Next.
-                    dueDate = DateTime.Now.Date.Add(new TimeSpan(1, 0, 0));
-                    return context.Messages.Where(m => !m.IsSent && m.Date.HasValue && m.Date.Value.Date > dueDate);
+                    // Next covers unsent dated messages after one hour from now, the ones Due
+                    // leaves out.
+                    dueDate = DateTime.Now.Add(new TimeSpan(1, 0, 0));
+                    return context.Messages.Where(m => !m.IsSent && m.Date.HasValue && m.Date.Value > dueDate);
 
                 case DisplayMode.Others:
                     return context.Messages.Where(m => !m.IsSent && !m.Date.HasValue);
