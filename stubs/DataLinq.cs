@@ -285,7 +285,11 @@ namespace System.Data.Linq
             {
                 return XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.RoundtripKind);
             }
-            return value is bool ? XmlConvert.ToString((bool)value) : Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (value is bool)
+            {
+                return XmlConvert.ToString((bool)value);
+            }
+            return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         private static object Value(string text, Type type)
