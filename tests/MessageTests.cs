@@ -36,7 +36,7 @@ namespace LansaLor.SMSManager.Tests
             Message stored = Actions.GetMessages(DisplayMode.All).Single();
             Assert.Equal("edited", stored.Text);
             Assert.Equal("888", stored.Recipients.Single().Number);
-            Assert.Equal(1, Business.Helpers.GetDataContext().Recipients.Count());
+            Assert.Single(Business.Helpers.GetDataContext().Recipients);
         }
 
         [Fact]
