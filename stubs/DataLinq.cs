@@ -154,13 +154,12 @@ namespace System.Data.Linq
                         before = new XElement("Row");
                     }
                     XElement after = ToRow(entity);
-                    foreach (XAttribute column in after.Attributes().Where(a => a.Value != (string)before.Attribute(a.Name)))
+                    List<XName> changed = after.Attributes().Concat(before.Attributes()).Select(a => a.Name).Distinct()
+                        .Where(n => (string)after.Attribute(n) != (string)before.Attribute(n)).ToList();
+                    if (changed.Count > 0)
                     {
-                        Row(document, entity).SetAttributeValue(column.Name, column.Value);
-                    }
-                    foreach (XAttribute column in before.Attributes().Where(a => after.Attribute(a.Name) == null))
-                    {
-                        Row(document, entity).SetAttributeValue(column.Name, null);
+                        XElement row = Row(document, entity);
+                        changed.ForEach(n => row.SetAttributeValue(n, (string)after.Attribute(n)));
                     }
                     _loaded[entity] = after;
                     Identities(entity.GetType())[PrimaryKey(entity.GetType()).GetValue(entity, null)] = entity;
