@@ -20,7 +20,9 @@ namespace System.Windows
         public Application()
         {
             Current = this;
-            Resources = new Dictionary<object, object>();
+            // The phone's theme resources for the dark theme, its default: the parts read only the
+            // text of PhoneBackgroundColor, which is "#FF000000" on the phone.
+            Resources = new Dictionary<object, object> { { "PhoneBackgroundColor", "#FF000000" } };
         }
 
         public static Application Current { get; private set; }

@@ -56,6 +56,8 @@ namespace LansaLor.SMSManager.Tests
 
             Assert.Equal("", Common.Helpers.ReadFile("test.txt"));
             Common.Helpers.DeleteFile("test.txt");
+
+            Assert.True(Common.Helpers.IsDarkTheme);
         }
 
         // The log is saved when the request to the vendor's server fails, after Log returns.
