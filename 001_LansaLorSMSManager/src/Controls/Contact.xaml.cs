@@ -22,9 +22,11 @@ namespace LansaLor.SMSManager.Controls
             var deleteImageSource = new BitmapImage(new System.Uri(path, System.UriKind.Relative));
             this._deleteImage.Source = deleteImageSource;
 
-            // Every instance subscribes to the shared static event, so a tap on any contact can
-            // collapse the numbers of all others.
-            Contact.DisplayNumber += new RecipientNumberDisplayHandler(Contact_DisplayNumber);
+            // Every loaded instance subscribes to the shared static event, so a tap on any contact
+            // can collapse the numbers of all others; it leaves on unload, so the event holds no
+            // discarded control.
+            Loaded += (s, e) => Contact.DisplayNumber += new RecipientNumberDisplayHandler(Contact_DisplayNumber);
+            Unloaded += (s, e) => Contact.DisplayNumber -= new RecipientNumberDisplayHandler(Contact_DisplayNumber);
         }
 
         private void Contact_DisplayNumber()

@@ -50,7 +50,7 @@ namespace LansaLor.SMSManager.Pages
 
             // The Id is compared as lowercase text against each message's Id; a missing or unknown
             // Id starts a new message with id 0.
-            var id = NavigationContext.QueryString[ID_KEY] ?? "";
+            var id = NavigationContext.QueryString.ContainsKey(ID_KEY) ? NavigationContext.QueryString[ID_KEY] : "";
 
             if (!string.IsNullOrEmpty(id))
             {
@@ -145,10 +145,10 @@ namespace LansaLor.SMSManager.Pages
                 _dateSwitch.IsChecked == true ? _datePicker.Value : null;
             if (date != null && _timePicker.IsEnabled && _timePicker.Value != null)
             {
-                // Time of day keeps hours and minutes but drops seconds, e.g. 14:35:27 becomes
-                // 14:35:00 added to the chosen date.
+                // Time of day keeps hours and minutes but drops seconds and their fractions, e.g.
+                // 14:35:27.5 becomes 14:35:00 added to the chosen date.
                 var time = new TimeSpan(_timePicker.Value.Value.Ticks - _timePicker.Value.Value.Date.Ticks)
-                    .Subtract(new TimeSpan(0, 0, _timePicker.Value.Value.Second));
+                    .Subtract(new TimeSpan(_timePicker.Value.Value.Ticks % TimeSpan.TicksPerMinute));
                 date = date.Value.Add(time);
             }
 
