@@ -171,6 +171,17 @@ namespace System.Data.Linq
             }
         }
 
+        // Within one context a row is one object: another object with a loaded row's key can't be added.
+        internal void Insert(object entity)
+        {
+            object loaded;
+            if (Identities(entity.GetType()).TryGetValue(PrimaryKey(entity.GetType()).GetValue(entity, null), out loaded) && loaded != entity)
+            {
+                throw new InvalidOperationException("This context has already loaded another object with the key of the added one.");
+            }
+            Inserts.Add(entity);
+        }
+
         internal List<TEntity> Load<TEntity>()
         {
             XDocument document;
@@ -342,7 +353,7 @@ namespace System.Data.Linq
 
         public void InsertOnSubmit(TEntity entity)
         {
-            _context.Inserts.Add(entity);
+            _context.Insert(entity);
         }
 
         public void DeleteOnSubmit(TEntity entity)

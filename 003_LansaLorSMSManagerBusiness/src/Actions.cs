@@ -106,9 +106,9 @@ namespace LansaLor.SMSManager.Business
         private static void SetRecipients(SMSManagerDataContext context, Message message, List<Recipient> recipients)
         {
             // Existing recipients are always replaced, never merged; the passed entities are
-            // attached to this context.
+            // attached to this context as new rows, even those loaded by another context.
             message.Recipients.ToList().ForEach(r => context.Recipients.DeleteOnSubmit(r));
-            recipients.ForEach(r => { r.Message = message; context.Recipients.InsertOnSubmit(r); });
+            recipients.ForEach(r => { r.Id = 0; r.Message = message; context.Recipients.InsertOnSubmit(r); });
         }
 
         private static Message SaveMessage(int id, string text, DateTime? date, List<Recipient> recipients, bool isSent)
