@@ -44,7 +44,7 @@ namespace LansaLor.SMSManager.Tests
         }
 
         [Fact]
-        public void Helpers_SerializeRoundTrips_WriteToFileReplaces_AndAMissingFileReadsEmpty()
+        public void Helpers_SerializeRoundTrips_WriteToFileReplaces_RenameFileMoves_AndAMissingFileReadsEmpty()
         {
             var list = new List<string> { "a", "b" };
             Assert.Equal(list, Common.Helpers.DeSerialize<List<string>>(Common.Helpers.Serialize(list)));
@@ -52,7 +52,10 @@ namespace LansaLor.SMSManager.Tests
             Common.Helpers.WriteToFile("test.txt", "a longer content");
             Common.Helpers.WriteToFile("test.txt", "short");
             Assert.Equal("short", Common.Helpers.ReadFile("test.txt"));
-            Common.Helpers.DeleteFile("test.txt");
+            Common.Helpers.RenameFile("test.txt", "renamed.txt");
+            Assert.False(Common.Helpers.FileExists("test.txt"));
+            Assert.Equal("short", Common.Helpers.ReadFile("renamed.txt"));
+            Common.Helpers.DeleteFile("renamed.txt");
 
             Assert.Equal("", Common.Helpers.ReadFile("test.txt"));
             Common.Helpers.DeleteFile("test.txt");

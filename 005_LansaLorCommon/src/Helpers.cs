@@ -118,8 +118,9 @@ namespace LansaLor.Common
                     // Read the file
                     BitmapImage image = Helpers.ReadImageFile(oldName);
 
-                    // Write the new file
+                    // Write the new file, then delete the old one
                     Helpers.WriteImageFile(newName, image);
+                    Helpers.DeleteFile(oldName);
                 }
             }
         }
