@@ -45,7 +45,7 @@ namespace LansaLor.SMSManager.Business
 
         public static bool IsSelectingRecipients { get; set; }
 
-        public static int CurrenMesagetId { get; set; }
+        public static int CurrentMessageId { get; set; }
 
         public static string CurrentMessageText { get; set; }
 

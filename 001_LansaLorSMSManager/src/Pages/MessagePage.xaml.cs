@@ -97,7 +97,7 @@ namespace LansaLor.SMSManager.Pages
         private void SetAppTempValues()
         {
             SharedData.CurrentMessageText = _messageTextBox.Text;
-            SharedData.CurrenMesagetId = _id;
+            SharedData.CurrentMessageId = _id;
             SharedData.CurrentMessageRecipients = _recipients;
             SharedData.CurrentMessageDateStatus = _dateSwitch.IsChecked ?? false;
             SharedData.CurrentMessageDate = _datePicker.Value;
@@ -116,7 +116,7 @@ namespace LansaLor.SMSManager.Pages
             SharedData.IsSelectingDate = false;
             SharedData.IsSelectingRecipients = false;
             _messageTextBox.Text = SharedData.CurrentMessageText;
-            _id = SharedData.CurrenMesagetId;
+            _id = SharedData.CurrentMessageId;
             _recipients = SharedData.CurrentMessageRecipients;
             _dateSwitch.IsChecked = SharedData.CurrentMessageDateStatus;
             _recipientsLink.Content = string.Format("{0} recipients", _recipients.Count);
