@@ -94,7 +94,7 @@ namespace LansaLor.SMSManager.Data
         {
             // The set must exist before any assignment, since the Recipients setter writes into it
             // rather than replacing it.
-            _recipients = new EntitySet<Recipient>(attachRecipient, deattachRecipient);
+            _recipients = new EntitySet<Recipient>(attachRecipient, detachRecipient);
         }
 
         private void attachRecipient(Recipient entity)
@@ -104,7 +104,7 @@ namespace LansaLor.SMSManager.Data
             entity.Message = this;
             FirePropertyChanged("Recipients");           
         }
-        private void deattachRecipient(Recipient entity)
+        private void detachRecipient(Recipient entity)
         {
             entity.Message = null;
             FirePropertyChanged("Recipients");
