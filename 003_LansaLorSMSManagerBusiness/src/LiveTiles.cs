@@ -16,10 +16,10 @@ namespace LansaLor.SMSManager.Business
         var dueCount = Actions.GetMessages(DisplayMode.Due).Count();
         StandardTileData data = new StandardTileData
           {
-            Title = "SMS Manager",
+            Title = SharedData.APPLICATION_NAME,
             BackgroundImage = GetTileImage(dueCount),
             Count = 0,
-            BackTitle = "SMS Manager",
+            BackTitle = SharedData.APPLICATION_NAME,
             BackContent = dueCount == 0 ? "you have no due sms :)" : string.Format("you have {0} due sms!", dueCount),
           };
 
@@ -37,7 +37,7 @@ namespace LansaLor.SMSManager.Business
 
       if (isEnabled)
       {
-        var task = new Microsoft.Phone.Scheduler.PeriodicTask("SMSManagerAgent")
+        var task = new Microsoft.Phone.Scheduler.PeriodicTask(SharedData.AGENT_NAME)
           {
             Description = "SMS Manager Live Tile Agent",
           };
@@ -50,20 +50,20 @@ namespace LansaLor.SMSManager.Business
 
     public static bool IsAgentActive()
     {
-      return Microsoft.Phone.Scheduler.ScheduledActionService.Find("SMSManagerAgent") == null ? false : true;
+      return Microsoft.Phone.Scheduler.ScheduledActionService.Find(SharedData.AGENT_NAME) != null;
     }
 
     private static void RemoveBackgroundAgent()
     {
-      if (Microsoft.Phone.Scheduler.ScheduledActionService.Find("SMSManagerAgent") != null)
-        Microsoft.Phone.Scheduler.ScheduledActionService.Remove("SMSManagerAgent");
+      if (Microsoft.Phone.Scheduler.ScheduledActionService.Find(SharedData.AGENT_NAME) != null)
+        Microsoft.Phone.Scheduler.ScheduledActionService.Remove(SharedData.AGENT_NAME);
     }
 
     private static void ResetTile()
     {
       StandardTileData data = new StandardTileData
         {
-          Title = "SMS Manager",
+          Title = SharedData.APPLICATION_NAME,
           BackgroundImage = GetTileImage(0),
           Count = 0,
           BackContent = string.Empty,
