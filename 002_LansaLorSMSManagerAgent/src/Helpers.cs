@@ -7,11 +7,9 @@ namespace LansaLor.SMSManager.Agent
     {
         public static SMSManagerDataContext GetDataContext()
         {
-            // Opens the local database in isolated storage, the same file named by
-            // SharedData.DATABASE_CONNECTION; a new context per call, so the caller owns and
-            // disposes it.
-            string conn_string = "Data Source=isostore:/SMSManager.sdf";
-            return new SMSManagerDataContext(conn_string);
+            // Opens the local database in isolated storage; a new context per call, so the caller
+            // owns and disposes it.
+            return new SMSManagerDataContext(SharedData.DATABASE_CONNECTION);
         }
     }
 }
