@@ -37,7 +37,7 @@ namespace LansaLor.SMSManager
         private void Application_Launching(object sender, LaunchingEventArgs e)
         {
             Shared.ApplicationName = "定时发送短信";
-            Shared.ApplicationVersion = "1.6";
+            Shared.ApplicationVersion = Business.SharedData.APPLICATION_VERSION;
 
             ApplicationMode.CheckForTrialMode(ApplicationId.SMSManager);
         }

@@ -121,7 +121,7 @@ namespace LansaLor.SMSManager
                 new System.Threading.Thread(
                     new ThreadStart(() =>
                             {
-                                Common.Activity.Log(Common.ApplicationId.SMSManager, "1.6");
+                                Common.Activity.Log(Common.ApplicationId.SMSManager, Business.SharedData.APPLICATION_VERSION);
                             })).Start();
 
                 new System.Threading.Thread(new ThreadStart(Business.LiveTiles.UpdateTile)).Start();
