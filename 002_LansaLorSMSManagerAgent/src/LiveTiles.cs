@@ -38,8 +38,7 @@ namespace LansaLor.SMSManager.Agent
         {
             // Registration is checked by the name shared with SharedData.AGENT_NAME; a null result
             // means not registered.
-            var agent = ScheduledActionService.Find(SharedData.AGENT_NAME);
-            return agent != null;
+            return ScheduledActionService.Find(SharedData.AGENT_NAME) != null;
         }
 
         private static void ResetTile()
